@@ -55,7 +55,7 @@ namespace ExControl
 		private bool s_Determine;					// [Enter]キーでのみ確定にする
 
 		// キー入力の限定
-		private TextCheck.CharType s_InputType = TextCheck.CharType.ANSI半角;	// 入力する文字のタイプ
+		private TextCheck.CharType s_InputType = TextCheck.CharType.Digit;	// 入力する文字のタイプ
 		private int s_SmallNumberDigit = 1;						// 実数の場合の少数部分の桁数
 		private string s_Min = "";										// 最小入力値
 		private string s_Max = "";										// 最大入力値
@@ -144,7 +144,7 @@ namespace ExControl
 				Str.SwapAsc(ref s_Min, ref s_Max);
 				string SVar;
 				switch ( s_InputType ) {
-					case TextCheck.CharType.ANSI半角 :
+					case TextCheck.CharType.Digit :
 						long LNG_VAL = toLong();
 						long LNG_Min = Mathematics.toLong(s_Min);
 						long LNG_Max = Mathematics.toLong(s_Max);
@@ -152,7 +152,7 @@ namespace ExControl
 							s_check = false;
 						}
 						return;
-					case TextCheck.CharType.実数 :
+					case TextCheck.CharType.Realnum :
 						double DBL_VAL = toDouble();
 						double DBL_Min = (double)Mathematics.toLong(s_Min);
 						double DBL_Max = (double)Mathematics.toLong(s_Max);
@@ -160,7 +160,7 @@ namespace ExControl
 							s_check = false;
 						}
 						return;
-					case TextCheck.CharType.HEXA :
+					case TextCheck.CharType.XDigit :
 						LNG_VAL = toLong();
 						LNG_Min = Convert.ToInt64(s_Min , 16);
 						LNG_Max = Convert.ToInt64(s_Max , 16);
@@ -168,7 +168,7 @@ namespace ExControl
 							s_check = false;
 						}
 						return;
-					case TextCheck.CharType.数値 :
+					case TextCheck.CharType.Yen :
 						decimal DCM_VAL = toDecimal();
 						decimal DCM_Min = (decimal)Mathematics.toLong(s_Min);
 						decimal DCM_Max = (decimal)Mathematics.toLong(s_Max);
@@ -176,7 +176,7 @@ namespace ExControl
 							s_check = false;
 						}
 						return;
-					case TextCheck.CharType.日付 :
+					case TextCheck.CharType.Date :
 						// Dates compare as fixed-width yyyyMMdd digit strings, and times below as
 						// HHmmss, so string order matches time order. For example, "083000" sorts
 						// before "171500".
@@ -187,7 +187,7 @@ namespace ExControl
 							s_check = false;
 						}
 						return;
-					case TextCheck.CharType.時間 :
+					case TextCheck.CharType.Time :
 						SVar = toString();
 						VarMin = _toValue(s_Min).ToString();
 						VarMax = _toValue(s_Max).ToString();
@@ -521,25 +521,22 @@ namespace ExControl
 			}
 			// 設定された入力タイプに変換
 			switch ( s_InputType ) {
-				case TextCheck.CharType.LATIN半角 :
-				case TextCheck.CharType.KANA半角 :
-				case TextCheck.CharType.漢字 :
-				case TextCheck.CharType.全角 :
-				case TextCheck.CharType.全角カタカナ :
-				case TextCheck.CharType.全角漢字カナ :
-				case TextCheck.CharType.英数字 :
+				case TextCheck.CharType.HalfAlpha :
+				case TextCheck.CharType.HalfKana :
+				case TextCheck.CharType.Katakana :
+				case TextCheck.CharType.HalfAlnum :
 					Val = s;
 					break;
-				case TextCheck.CharType.ANSI半角 :
+				case TextCheck.CharType.Digit :
 					Val = Mathematics.toLong(s);
 					break;
-				case TextCheck.CharType.実数 :
+				case TextCheck.CharType.Realnum :
 					Val = Mathematics.toDouble(s);
 					break;
-				case TextCheck.CharType.HEXA :
+				case TextCheck.CharType.XDigit :
 					Val = Convert.ToInt64(s , 16);
 					break;
-				case TextCheck.CharType.日付 :
+				case TextCheck.CharType.Date :
 					// 日付
 					if ( s != "" ) {
 						// Kept as yyyyMMdd so OnCheck can compare dates as strings and
@@ -548,19 +545,14 @@ namespace ExControl
 						Val = WorkDate.ToString("yyyyMMdd");
 					}
 					break;
-				case TextCheck.CharType.時間 :
+				case TextCheck.CharType.Time :
 					// 時間
 					if ( s != "" ) {
 						DateTime WorkTime = DTime.toTime(s);
 						Val = WorkTime.ToString("HHmmss");
 					}
 					break;
-				case TextCheck.CharType.漢字カナ全角 :
-				case TextCheck.CharType.漢字カナ半角 :
-				case TextCheck.CharType.漢字カナ混合 :
-					Val = s;
-					break;
-				case TextCheck.CharType.数値 :
+				case TextCheck.CharType.Yen :
 					// The cast drops any fraction toward zero, e.g. 12.7 becomes 12 and -3.5
 					// becomes -3.
 					Val = (long)Mathematics.toDecimal(s);
@@ -612,7 +604,7 @@ namespace ExControl
 		//------------------------------------------------------------------
 		public long toLong() 
 		{
-			// Works only for kinds that box a long: ANSI半角, HEXA and 数値.
+			// Works only for kinds that box a long: Digit, XDigit and Yen.
 			return (long)toValue();
 		}
 		//------------------------------------------------------------------
@@ -620,7 +612,7 @@ namespace ExControl
 		//------------------------------------------------------------------
 		public double toDouble() 
 		{
-			// Works only for 実数, the one kind that boxes a double.
+			// Works only for Realnum, the one kind that boxes a double.
 			return (double)toValue();
 		}
 		//------------------------------------------------------------------
@@ -668,10 +660,10 @@ namespace ExControl
 			}
 			// 設定された入力タイプに変換
 			switch ( s_InputType ) {
-				case TextCheck.CharType.実数:
-					w_text = Str.RealnumString((double)VAL, s_SmallNumberDigit);
+				case TextCheck.CharType.Realnum:
+					w_text = Mathematics.toString((double)VAL, s_SmallNumberDigit);
 					break;
-				case TextCheck.CharType.HEXA:
+				case TextCheck.CharType.XDigit:
 					// Pads to MaxLength but never past 16 digits, the width of a 64-bit value.
 					// With the default MaxLength, 255 shows as 00000000000000FF; with MaxLength 4
 					// it shows as 00FF. Longer values are not cut.
@@ -682,7 +674,7 @@ namespace ExControl
 					w_text = ((long)VAL).ToString("X");
 					w_text = w_text.PadLeft(maxlen , '0');
 					break;
-				case TextCheck.CharType.日付:
+				case TextCheck.CharType.Date:
 					w_text = VAL.ToString();
 					if ( w_text != "" ) {
 						DateTime WorkDate = DateTime.ParseExact(w_text , "yyyyMMdd" , null);
@@ -692,7 +684,7 @@ namespace ExControl
 						w_text = WorkDate.ToString("yyyy/MM/dd");
 					}
 					break;
-				case TextCheck.CharType.時間:
+				case TextCheck.CharType.Time:
 					w_text = VAL.ToString();
 					if ( w_text != "" ) {
 						DateTime WorkTime = DateTime.ParseExact(w_text , "HHmmss" , null);
