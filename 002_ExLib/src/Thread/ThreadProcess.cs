@@ -69,6 +69,8 @@ namespace ExLib.Thread
 				_thread = new System.Threading.Thread(_ThreadProcess);
 				//ThreadProcessインスタンスが消されたら新たなスレッドが残らないように
 				_thread.IsBackground = true;
+				//フラグ初期化（スレッド開始前に行い、直後のThreadEndを失わない）
+				_IsShouldStop = false;
 				_thread.Start(obj);
 				while (true)
 				{
@@ -85,8 +87,6 @@ namespace ExLib.Thread
 		/// <param name="obj"></param>
 		private void _ThreadProcess(object obj)
 		{
-			//フラグ初期化
-			_IsShouldStop = false;
 			//スレッド開始イベント
 			if (EventStart != null)
 			{
