@@ -106,10 +106,8 @@ namespace ExControl
                 {
                     //変換文字列を取得
                     System.Text.StringBuilder dwBuf = new System.Text.StringBuilder(dwLen);
+                    // dwLen is in bytes; the buffer holds just the reading's characters.
                     ImmGetCompositionString(hIMC, GCS_RESULTREADSTR, dwBuf, dwLen);
-                    // The length is in bytes, so this may append null padding beyond the
-                    // characters the call wrote.
-                    dwBuf.Length = dwLen;
 
                     //取得した文字列をコントロールのテキストに設定
                     string s = dwBuf.ToString();
