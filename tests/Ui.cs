@@ -5,6 +5,24 @@ using System.Windows.Forms;
 /// <summary>Shows forms and types keys into them as a user would, under Xvfb.</summary>
 static class Ui
 {
+    /// <summary>
+    /// Application.Run hands key messages to the control's PreProcessMessage (ProcessCmdKey,
+    /// ProcessDialogKey) before dispatching them; Application.DoEvents does not, so this filter does.
+    /// </summary>
+    class PreProcess : IMessageFilter
+    {
+        public bool PreFilterMessage(ref Message m)
+        {
+            Control ctrl = m.Msg >= 0x100 && m.Msg <= 0x106 ? Control.FromHandle(m.HWnd) : null;
+            return ctrl != null && ctrl.PreProcessMessage(ref m);
+        }
+    }
+
+    static Ui()
+    {
+        Application.AddMessageFilter(new PreProcess());
+    }
+
     /// <summary>Shows the form with the pointer over it: with no window manager, keys go to the window under the pointer.</summary>
     public static void Show(Form form)
     {

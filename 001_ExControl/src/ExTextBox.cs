@@ -154,8 +154,8 @@ namespace ExControl
 						return;
 					case TextCheck.CharType.Realnum :
 						double DBL_VAL = toDouble();
-						double DBL_Min = (double)Mathematics.toLong(s_Min);
-						double DBL_Max = (double)Mathematics.toLong(s_Max);
+						double DBL_Min = Mathematics.toDouble(s_Min);
+						double DBL_Max = Mathematics.toDouble(s_Max);
 						if ( DBL_VAL < DBL_Min || DBL_Max < DBL_VAL ) {
 							s_check = false;
 						}
@@ -367,14 +367,14 @@ namespace ExControl
 			}
 			set {
 				// Values outside 0 to 9 become 0; for example, 12 gives no decimals. The bounds
-				// are then re-rendered with the new digit count.
+				// that are set are then re-rendered with the new digit count.
 				if ( 0 <= value && value < 10 ) {
 					s_SmallNumberDigit = value;
 				} else {
 					s_SmallNumberDigit = 0;
 				}
-				s_Min = _DisplayText(s_Min);
-				s_Max = _DisplayText(s_Max);
+				if ( s_Min != "" ) s_Min = _DisplayText(s_Min);
+				if ( s_Max != "" ) s_Max = _DisplayText(s_Max);
 			}
 		}
 		// 最小値
@@ -534,7 +534,8 @@ namespace ExControl
 					Val = Mathematics.toDouble(s);
 					break;
 				case TextCheck.CharType.XDigit :
-					Val = Convert.ToInt64(s , 16);
+					// Empty text reads as 0, as the other number kinds do.
+					Val = s == "" ? 0L : Convert.ToInt64(s , 16);
 					break;
 				case TextCheck.CharType.Date :
 					// 日付
