@@ -147,7 +147,11 @@ public class ExLibTests
         Assert.Equal(2.5f, Mathematics.toObject("2.5", typeof(float)));
         Assert.Equal("5", Mathematics.toObject("5", typeof(string)));
         Assert.Equal(new DateTime(2024, 1, 5), Mathematics.toObject("2024/01/05", typeof(DateTime)));
-        Assert.Null(Mathematics.toObject("5", typeof(decimal)));
+        Assert.Equal(5m, Mathematics.toObject("5", typeof(decimal)));
+        // Numbers out of the type's range fail to 0 as other bad text does.
+        Assert.Equal((short)0, Mathematics.toObject("40000", typeof(short)));
+        Assert.Equal(0L, Mathematics.toLong("99999999999999999999"));
+        Assert.Equal(0.0, Mathematics.toDouble("1e400"));
         int a = 9, b = 2;
         Mathematics.SwapAsc(ref a, ref b);
         Assert.Equal(new[] { 2, 9 }, new[] { a, b });
@@ -196,7 +200,8 @@ public class ExLibTests
         Assert.True(TextCheck.CheckString("カタカナー", TextCheck.CharType.Katakana));
         Assert.False(TextCheck.CheckString("かたかな", TextCheck.CharType.Katakana));
         Assert.False(TextCheck.CheckChar('g', TextCheck.CharType.XDigit));
-        Assert.True(TextCheck.CheckChar('ｱ', TextCheck.CharType.HalfKana));
+        Assert.True(TextCheck.CheckString("ｶﾞｯｺｰｦﾟ", TextCheck.CharType.HalfKana));
+        Assert.False(TextCheck.CheckString("ｶﾅ｡", TextCheck.CharType.HalfKana));
         Assert.True(TextCheck.IsStrZenkaku("全角カナ"));
         Assert.False(TextCheck.IsStrZenkaku("全角ｶﾅ"));
         Assert.True(TextCheck.IsStrHankaku("abcｶﾅ"));

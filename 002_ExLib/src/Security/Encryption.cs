@@ -70,6 +70,7 @@ namespace ExLib.Security
             byte[] encBytes = encryptor.TransformFinalBlock(strBytes, 0, strBytes.Length);
             //閉じる
             encryptor.Dispose();
+            rijndael.Dispose();
 
             //バイト型配列を文字列に変換して返す
             return Convert.ToBase64String(encBytes);
@@ -96,10 +97,18 @@ namespace ExLib.Security
 
             //対称復号化オブジェクトの作成
             ICryptoTransform decryptor = rijndael.CreateDecryptor();
-            //バイト型配列を復号化
-            byte[] decBytes = decryptor.TransformFinalBlock(strBytes, 0, strBytes.Length);
-            //閉じる
-            decryptor.Dispose();
+            byte[] decBytes;
+            try
+            {
+                //バイト型配列を復号化
+                decBytes = decryptor.TransformFinalBlock(strBytes, 0, strBytes.Length);
+            }
+            finally
+            {
+                //閉じる（復号化に失敗しても）
+                decryptor.Dispose();
+                rijndael.Dispose();
+            }
 
             //バイト型配列を文字列に戻して返す
             return System.Text.Encoding.UTF8.GetString(decBytes);
@@ -120,6 +129,7 @@ namespace ExLib.Security
             //共有キーと初期化ベクタを生成する
             key = deriveBytes.GetBytes(keySize / 8);
             iv = deriveBytes.GetBytes(blockSize / 8);
+            deriveBytes.Dispose();
         }
     }
 }

@@ -167,12 +167,12 @@ namespace ExLib.Sys
         {
             try
             {
-                // Text that is numeric but outside -32768..32767, such as "40000", throws
-                // OverflowException, which is not caught here. The same applies to the int and
-                // long parsers.
+                // Text that is numeric but outside -32768..32767, such as "40000", fails with
+                // OverflowException and gives 0 too. The same applies to the other parsers.
                 return short.Parse(str);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -193,6 +193,7 @@ namespace ExLib.Sys
                 return int.Parse(str);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -213,6 +214,7 @@ namespace ExLib.Sys
                 return long.Parse(str);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -235,6 +237,7 @@ namespace ExLib.Sys
                 return decimal.Parse(str);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -255,6 +258,7 @@ namespace ExLib.Sys
                 return float.Parse(str);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -275,6 +279,7 @@ namespace ExLib.Sys
                 return double.Parse(str);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -294,10 +299,11 @@ namespace ExLib.Sys
             {
                 // This parses base-16 text into a signed type, so the top bit gives a negative
                 // value: "FFFF" becomes -1 and "8000" becomes -32768. Text longer than the type
-                // allows throws OverflowException, which is not caught here.
+                // allows gives 0.
                 return Convert.ToInt16(str, 16);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -312,6 +318,7 @@ namespace ExLib.Sys
                 return Convert.ToInt32(str, 16);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -326,6 +333,7 @@ namespace ExLib.Sys
                 return Convert.ToInt64(str, 16);
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
             return 0;
         }
         /// <summary>
@@ -409,12 +417,15 @@ namespace ExLib.Sys
             { // 実数:64bit
                 obj = toDouble(str);
             }
+            else if (type == typeof(decimal))
+            { // 10進数
+                obj = toDecimal(str);
+            }
             else if (type == typeof(DateTime))
             { // 日時
                 obj = toDateTime(str);
             }
-            // Types not listed above, including decimal and bool, give null. Value types come back
-            // boxed.
+            // Types not listed above, such as bool, give null. Value types come back boxed.
             return obj;
         }
         /// <summary>

@@ -120,7 +120,7 @@ namespace ExLib.Sys
         public static bool IsCharHalfKana(char c)
         {
             bool ret = false;
-            if (c >= 'ｱ' && c <= 'ﾝ')
+            if (c >= 'ｦ' && c <= 'ﾟ')
             {
                 ret = true;
             }
@@ -373,7 +373,7 @@ namespace ExLib.Sys
         public static bool IsStrMail(string s)
         {
             bool ret = true;
-            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"\b[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,4}\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,4}$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (!regex.IsMatch(s))
             {
                 ret = false;
