@@ -17,12 +17,12 @@ public class ExControlTests
             Ui.Show(form);
             rich.Focus();
             Ui.Xdotool("type abcdefgh");
-            Assert.Equal("abcdef", rich.Text);
+            Assert.Equal("abcde", rich.Text);
             // The cap is the caret's line's: a long first line leaves the second free.
             rich.Text = "abcdefgh\nxy";
             rich.SelectionStart = rich.TextLength;
             Ui.Xdotool("type zzzzzz");
-            Assert.Equal("abcdefgh\nxyzzzz", rich.Text);
+            Assert.Equal("abcdefgh\nxyzzz", rich.Text);
 
             rich.Text = "abc\nde";
             rich.SelectionStart = 1;
@@ -72,6 +72,10 @@ public class ExControlTests
         radio.SelectedIndex = 5;
         Assert.Equal(2, radio.SelectedIndex);
         Assert.True(((RadioButton)radio.Controls[2]).Checked);
+        // A new layout disposes the buttons it replaces.
+        Control old = radio.Controls[0];
+        radio.AddItem("D");
+        Assert.True(old.IsDisposed);
     }
 
     [Fact]
@@ -103,6 +107,9 @@ public class ExControlTests
         public double Rate;
         public bool Member;
         public int Kind;
+        public string Note;
+        public long Size;
+        public decimal Price;
     }
 
     static Form JoinForm()
@@ -116,6 +123,11 @@ public class ExControlTests
         radio.AddItem("A");
         radio.AddItem("B");
         form.Controls.Add(radio);
+        form.Controls.Add(new TextBox { Name = "ctl_Note" });
+        var size = new ComboBox { Name = "ctl_Size", DropDownStyle = ComboBoxStyle.DropDownList };
+        size.Items.AddRange(new object[] { "S", "M", "L" });
+        form.Controls.Add(size);
+        form.Controls.Add(new TextBox { Name = "ctl_Price" });
         form.Controls.Add(new TextBox { Name = "other" });
         return form;
     }
@@ -125,23 +137,30 @@ public class ExControlTests
     {
         using (var form = JoinForm())
         {
-            var person = new Person { Name = "Taro", Age = 30, Rate = 1.5, Member = true, Kind = 1 };
+            var person = new Person { Name = "Taro", Age = 30, Rate = 1.5, Member = true, Kind = 1, Size = 2, Price = 9.5m };
             var join = new ControlJoinClass();
             join.JoinAdd(form, "ctl_");
             join.ClassValueToControls(form, person);
             Assert.Equal("Taro", form.Controls["ctl_Name"].Text);
             Assert.Equal("30", form.Controls["ctl_Age"].Text);
             Assert.Equal(1, ((ExRadioBox)form.Controls["ctl_Kind"]).SelectedIndex);
+            Assert.Equal(2, ((ComboBox)form.Controls["ctl_Size"]).SelectedIndex);
+            // A null Note leaves its box empty, which is no change; text in it is.
             Assert.False(join.Changed());
+            form.Controls["ctl_Note"].Text = "memo";
+            Assert.True(join.Changed());
 
             form.Controls["ctl_Age"].Text = "31";
             ((CheckBox)form.Controls["ctl_Member"]).Checked = false;
+            ((ComboBox)form.Controls["ctl_Size"]).SelectedIndex = 0;
             Assert.True(join.Changed());
             join.ControlsToClassValue(person);
             Assert.Equal(31, person.Age);
             Assert.False(person.Member);
             Assert.Equal("Taro", person.Name);
             Assert.Equal(1.5, person.Rate);
+            Assert.Equal(0L, person.Size);
+            Assert.Equal(9.5m, person.Price);
         }
     }
 
@@ -154,14 +173,22 @@ public class ExControlTests
             table.Columns.Add("Name", typeof(string));
             table.Columns.Add("Age", typeof(int));
             table.Columns.Add("Rate", typeof(double));
-            DataRow row = table.Rows.Add("Hanako", 20, 2.5);
+            table.Columns.Add("Note", typeof(string));
+            table.Columns.Add("Size", typeof(int));
+            table.Columns.Add("Price", typeof(decimal));
+            DataRow row = table.Rows.Add("Hanako", 20, 2.5, null, null, 120.5m);
             var join = new ControlJoinClass();
             join.JoinAdd("Name");
             join.JoinAdd("ctl_Age", "Age");
             join.JoinAdd("Rate");
+            join.JoinAdd("Note");
+            join.JoinAdd("Size");
+            join.JoinAdd("Price");
             join.DataRowToControls(form, row);
             Assert.Equal("Hanako", form.Controls["ctl_Name"].Text);
             Assert.Equal("2.5", form.Controls["ctl_Rate"].Text);
+            Assert.Equal(-1, ((ComboBox)form.Controls["ctl_Size"]).SelectedIndex);
+            // Null columns left empty are no change.
             Assert.False(join.Changed());
 
             form.Controls["ctl_Name"].Text = "Yoko";
@@ -171,6 +198,7 @@ public class ExControlTests
             Assert.Equal("Yoko", row["Name"]);
             Assert.Equal(20, row["Age"]);
             Assert.Equal(3.25, row["Rate"]);
+            Assert.Equal(120.5m, row["Price"]);
         }
     }
 }

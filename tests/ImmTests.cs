@@ -33,6 +33,9 @@ public class ImmTests
             Ui.Show(form);
             name.Focus();
             Commit(name, "山田", "やまだ");
+            // Shift or Ctrl alone is not the next key: the reading waits for it.
+            Ui.Xdotool("key shift ctrl");
+            Assert.Equal("", kana.Text);
             Ui.Xdotool("type a");
             Commit(name, "太郎", "たろう");
             Ui.Xdotool("type b");

@@ -61,17 +61,17 @@ namespace ExControl
             foreach (AcceptData wr in _AcceptList)
             {
                 ctrl = wr.ctrl;
-                // A null loaded value would throw on GetType here, and DBNull from a DataRow
-                // compares against a type that _GetValue does not handle, so such fields read back
-                // as null and count as changed.
+                // A blank loaded value (null, DBNull or "") has no type to read the control back
+                // in, so the control is read back as text and is unchanged while that is empty.
                 oldvalue = wr.Value;
+                bool blank = _IsNullOrWhiteSpace(oldvalue);
                 // control value        
-                value = _GetValue(ctrl, oldvalue.GetType());
+                value = _GetValue(ctrl, blank ? typeof(string) : oldvalue.GetType());
 
                 // Equals compares boxed values by type as well as content, so the value read back
                 // must come out in the loaded value's exact type, for example an int 5 against a
                 // long 5 counts as changed.
-                if (!oldvalue.Equals(value))
+                if (blank ? !"".Equals(value) : !oldvalue.Equals(value))
                 {
                     Changed = true;
                     break;
@@ -308,7 +308,8 @@ namespace ExControl
                 }
                 else
                 {
-                    ((ComboBox)ctrl).SelectedIndex = (int)value;
+                    // Any integer type gives the index; DBNull clears the selection.
+                    ((ComboBox)ctrl).SelectedIndex = value is DBNull ? -1 : Convert.ToInt32(value);
                 }
             }
             else if (t.Name == "ListBox")
@@ -320,7 +321,7 @@ namespace ExControl
                 }
                 else
                 {
-                    ((ListBox)ctrl).SelectedIndex = (int)value;
+                    ((ListBox)ctrl).SelectedIndex = value is DBNull ? -1 : Convert.ToInt32(value);
                 }
             }
             else if (t.Name == "CheckBox")
@@ -337,7 +338,8 @@ namespace ExControl
             }
             else if (t.Name == "ExRadioBox")
             {
-                ((ExControl.ExRadioBox)ctrl).SelectedIndex = (int)value;
+                // DBNull gives -1, which ExRadioBox ignores, keeping its selection.
+                ((ExControl.ExRadioBox)ctrl).SelectedIndex = value is DBNull ? -1 : Convert.ToInt32(value);
             }
             else if (t.Name == "ExTextBox")
             {
@@ -382,6 +384,14 @@ namespace ExControl
                 {
                     value = ExLib.Sys.Mathematics.toDouble(((TextBox)ctrl).Text);
                 }
+                else if (typeof(decimal).Equals(dataType))
+                {
+                    value = ExLib.Sys.Mathematics.toDecimal(((TextBox)ctrl).Text);
+                }
+                else if (typeof(DateTime).Equals(dataType))
+                {
+                    value = ExLib.Sys.Mathematics.toDateTime(((TextBox)ctrl).Text);
+                }
             }
             else if (t.Name == "ComboBox")
             {
@@ -391,9 +401,9 @@ namespace ExControl
                 }
                 else if (typeof(Int16).Equals(dataType) || typeof(int).Equals(dataType) || typeof(long).Equals(dataType))
                 {
-                    // For any integer target type the selected index is returned as an int, with
+                    // For any integer target type the selected index is returned in that type, with
                     // -1 when nothing is selected.
-                    value = ((ComboBox)ctrl).SelectedIndex;
+                    value = Convert.ChangeType(((ComboBox)ctrl).SelectedIndex, dataType);
                 }
                 else
                 {
@@ -411,7 +421,7 @@ namespace ExControl
                 }
                 else if (typeof(Int16).Equals(dataType) || typeof(int).Equals(dataType) || typeof(long).Equals(dataType))
                 {
-                    value = ((ListBox)ctrl).SelectedIndex;
+                    value = Convert.ChangeType(((ListBox)ctrl).SelectedIndex, dataType);
                 }
                 else
                 {
@@ -433,7 +443,8 @@ namespace ExControl
             }
             else if (t.Name == "ExRadioBox")
             {
-                value = ((ExControl.ExRadioBox)ctrl).SelectedIndex;
+                // The index comes in the member's or column's type (int for an int? member).
+                value = Convert.ChangeType(((ExControl.ExRadioBox)ctrl).SelectedIndex, Nullable.GetUnderlyingType(dataType) ?? dataType);
             }
             else if (t.Name == "ExTextBox")
             {

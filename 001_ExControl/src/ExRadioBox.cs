@@ -174,10 +174,15 @@ namespace ExControl
         /// </summary>
         private void _RadioLayout()
         {
+            // The buttons of the last layout are disposed with their handlers; Dispose also takes
+            // each one out of Controls.
+            if (s_RadioButton != null)
+                foreach (RadioButton old in s_RadioButton) old.Dispose();
+
             if (s_ItemName.Length == 0)
             {
-                // s_RadioButton keeps its old array here, so later code that indexes it must check
-                // the item count.
+                // s_RadioButton keeps its old, disposed array here, so later code that indexes it
+                // must check the item count.
                 this.Controls.Clear();
                 return;
             }
@@ -221,7 +226,6 @@ namespace ExControl
 
             }
 
-            // The old buttons are removed but not disposed, and they keep their handlers.
             this.Controls.Clear();
             this.Controls.AddRange((Control[])s_RadioButton);
             this.ResumeLayout(false);
@@ -236,13 +240,13 @@ namespace ExControl
         #endregion
 
         /// <summary>
-        /// Does not rebuild the layout, so the existing buttons stay on screen until the next
-        /// layout.
+        /// Rebuilds the layout, so the old buttons leave the screen with the items.
         /// </summary>
         public void Clear()
         {
             Array.Resize<string>(ref s_ItemName, 0);
             Array.Resize<object>(ref s_KeyCode, 0);
+            _RadioLayout();
         }
 
         public void AddItem(string item)

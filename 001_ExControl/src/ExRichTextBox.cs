@@ -247,9 +247,15 @@ namespace ExControl
 		{
 			// 行の最大文字数
 			int PositeonLength = CaretPositeonLength();
+			// The count of a line followed by another includes its line break, so the last line
+			// counts one more for the same test.
+			if ( GetFirstCharIndexFromLine(GetLineFromCharIndex(SelectionStart) + 1) < 0 ) {
+				PositeonLength++;
+			}
 			// A limit of 0 turns the cap off. The length is measured before the typed character
-			// goes in. Pasted text does not pass through KeyPress, so only typing is capped.
-			if ( s_ColumnLength != 0 && PositeonLength > s_ColumnLength ) {
+			// goes in. Pasted text does not pass through KeyPress, so only typing is capped, and
+			// control keys such as Backspace and Enter always pass.
+			if ( s_ColumnLength != 0 && PositeonLength > s_ColumnLength && !char.IsControl(e.KeyChar) ) {
 				e.Handled = true;
 			}
 		}

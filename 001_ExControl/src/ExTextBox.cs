@@ -707,8 +707,8 @@ namespace ExControl
 		//------------------------------------------------------------------
 		protected void Enter(object sender, System.EventArgs e)
 		{
-			// The direction is saved and forced to left-to-right while editing. Cancel and a
-			// passing Enter move put it back.
+			// The direction is saved and forced to left-to-right while editing. Cancel, a passing
+			// Enter move and Leave put it back.
 			w_RightToLeft = this.RightToLeft;
 			this.RightToLeft = System.Windows.Forms.RightToLeft.No;
 			// アンドゥバッファクリア
@@ -737,6 +737,8 @@ namespace ExControl
 				// The text is reformatted below whether or not it was reverted.
 				this.Cancel();
 			}
+			// 保存した表示方向に戻す
+			this.RightToLeft = w_RightToLeft;
 			// リーブの最後で画面表示と実データを分けて表示する処理
 			this.Text = _DisplayText(this.Text);
 		}

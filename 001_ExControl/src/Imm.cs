@@ -82,8 +82,8 @@ namespace ExControl
                 e.KeyCode == Keys.Up ||
                 e.KeyCode == Keys.Down ||
                 e.KeyCode == Keys.Delete ||
-                e.KeyCode == Keys.Shift ||
-                e.KeyCode == Keys.Control ||
+                e.KeyCode == Keys.ShiftKey ||
+                e.KeyCode == Keys.ControlKey ||
                 e.KeyCode == Keys.Insert ||
                 e.KeyCode == Keys.End)
             {
