@@ -176,7 +176,9 @@ public class ExControlTests
             table.Columns.Add("Note", typeof(string));
             table.Columns.Add("Size", typeof(int));
             table.Columns.Add("Price", typeof(decimal));
-            DataRow row = table.Rows.Add("Hanako", 20, 2.5, null, null, 120.5m);
+            table.Columns.Add("Member", typeof(bool));
+            table.Columns.Add("Kind", typeof(int));
+            DataRow row = table.Rows.Add("Hanako", 20, 2.5, null, null, 120.5m, null, null);
             var join = new ControlJoinClass();
             join.JoinAdd("Name");
             join.JoinAdd("ctl_Age", "Age");
@@ -184,12 +186,16 @@ public class ExControlTests
             join.JoinAdd("Note");
             join.JoinAdd("Size");
             join.JoinAdd("Price");
+            join.JoinAdd("Member");
+            join.JoinAdd("Kind");
             join.DataRowToControls(form, row);
             Assert.Equal("Hanako", form.Controls["ctl_Name"].Text);
             Assert.Equal("2.5", form.Controls["ctl_Rate"].Text);
             Assert.Equal(-1, ((ComboBox)form.Controls["ctl_Size"]).SelectedIndex);
-            // Null columns left empty are no change.
+            // Null columns left as they were loaded are no change; a check is.
             Assert.False(join.Changed());
+            ((CheckBox)form.Controls["ctl_Member"]).Checked = true;
+            Assert.True(join.Changed());
 
             form.Controls["ctl_Name"].Text = "Yoko";
             form.Controls["ctl_Rate"].Text = "3.25";
@@ -199,6 +205,7 @@ public class ExControlTests
             Assert.Equal(20, row["Age"]);
             Assert.Equal(3.25, row["Rate"]);
             Assert.Equal(120.5m, row["Price"]);
+            Assert.Equal(true, row["Member"]);
         }
     }
 }

@@ -61,17 +61,16 @@ namespace ExControl
             foreach (AcceptData wr in _AcceptList)
             {
                 ctrl = wr.ctrl;
-                // A blank loaded value (null, DBNull or "") has no type to read the control back
-                // in, so the control is read back as text and is unchanged while that is empty.
+                // For a blank loaded value this is what the control showed after the load (see
+                // _Accept); null when that control cannot be read.
                 oldvalue = wr.Value;
-                bool blank = _IsNullOrWhiteSpace(oldvalue);
                 // control value        
-                value = _GetValue(ctrl, blank ? typeof(string) : oldvalue.GetType());
+                value = _GetValue(ctrl, oldvalue == null ? typeof(string) : oldvalue.GetType());
 
                 // Equals compares boxed values by type as well as content, so the value read back
                 // must come out in the loaded value's exact type, for example an int 5 against a
                 // long 5 counts as changed.
-                if (blank ? !"".Equals(value) : !oldvalue.Equals(value))
+                if (!object.Equals(oldvalue, value))
                 {
                     Changed = true;
                     break;
@@ -165,7 +164,7 @@ namespace ExControl
 
                 value = ValueToControl(ctrl, objClass, PropertyName);
 
-                _AcceptList.Add(new AcceptData(ctrl, ControlName, PropertyName, value));
+                _AcceptList.Add(_Accept(ctrl, ControlName, PropertyName, value));
             }
         }
 
@@ -190,7 +189,7 @@ namespace ExControl
                     throw new ArgumentNullException("No " + ControlName + " control");
                 value = ValueToControl(ctrl[0], objClass, PropertyName);
 
-                _AcceptList.Add(new AcceptData(ctrl[0], ControlName, PropertyName, value));
+                _AcceptList.Add(_Accept(ctrl[0], ControlName, PropertyName, value));
             }
         }
 
@@ -216,7 +215,7 @@ namespace ExControl
                 value = dataRow[PropertyName];
                 _SetValue(ctrl[0], value);
 
-                _AcceptList.Add(new AcceptData(ctrl[0], ControlName, PropertyName, value));
+                _AcceptList.Add(_Accept(ctrl[0], ControlName, PropertyName, value));
             }
         }
 
@@ -496,6 +495,18 @@ namespace ExControl
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// A blank loaded value (null, DBNull or "") has no type to read the control back in, and
+        /// a CheckBox or ExRadioBox keeps its state through it, so what the control shows after
+        /// the load is kept in its place for Changed.
+        /// </summary>
+        private AcceptData _Accept(Control ctrl, string ControlName, string PropertyName, object value)
+        {
+            if (_IsNullOrWhiteSpace(value))
+                value = _GetValue(ctrl, ctrl is CheckBox ? typeof(bool) : typeof(string));
+            return new AcceptData(ctrl, ControlName, PropertyName, value);
         }
 
         /// <summary>
