@@ -227,7 +227,7 @@ namespace ExControl
             }
 
             this.Controls.Clear();
-            this.Controls.AddRange((Control[])s_RadioButton);
+            this.Controls.AddRange(s_RadioButton);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -99,9 +99,6 @@ namespace ExControl
 			}  else if ( CurrentLine > 0 ) { 
 				// 行数が1以上の最終行の場合
 
-				// 前行の先頭の文字の位置
-				GetFirstCharIndexFromLine( CurrentLine -1); 
-
 				// 現在行の先頭の文字の位置
 				int currentLineIndex = GetFirstCharIndexFromLine( CurrentLine) ;
 

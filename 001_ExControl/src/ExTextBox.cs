@@ -170,8 +170,8 @@ namespace ExControl
 						return;
 					case TextCheck.CharType.Yen :
 						decimal DCM_VAL = toDecimal();
-						decimal DCM_Min = (decimal)Mathematics.toLong(s_Min);
-						decimal DCM_Max = (decimal)Mathematics.toLong(s_Max);
+						decimal DCM_Min = Mathematics.toLong(s_Min);
+						decimal DCM_Max = Mathematics.toLong(s_Max);
 						if ( DCM_VAL < DCM_Min || DCM_Max < DCM_VAL ) {
 							s_check = false;
 						}
@@ -798,7 +798,7 @@ namespace ExControl
 				return;
 			}
 			// ESC
-			else if ((int)e.KeyChar == 27) {
+			else if (e.KeyChar == (char)Keys.Escape) {
 				if ( s_EscKey ) {
 					// アンドゥバッファクリア
 					this.Undo();
@@ -811,7 +811,7 @@ namespace ExControl
 				return;
 			} 
 			// BackSpace
-			else if ((int)e.KeyChar == 8) {
+			else if (e.KeyChar == (char)Keys.Back) {
 				// Backspace skips the character filter so deletion works for every kind. Pasted
 				// text never reaches this handler; only ClipboardCheck sees it.
 				return;

@@ -99,7 +99,7 @@ namespace ExControl
             try
             {
                 //確定文字列の文字数取得
-                int dwLen = ImmGetCompositionString(hIMC, GCS_RESULTREADSTR, null, (int)0);
+                int dwLen = ImmGetCompositionString(hIMC, GCS_RESULTREADSTR, null, 0);
 
                 //バッファの確保
                 if (0 < dwLen)

@@ -61,7 +61,7 @@ namespace ExLib.IO
                     //XmlSerializerオブジェクトを作成
                     XmlSerializer xmlSO = new XmlSerializer(EnvParm.GetType());
                     //XMLファイルから読み込み、逆シリアル化する
-                    EnvParm = (object)xmlSO.Deserialize(Strm);
+                    EnvParm = xmlSO.Deserialize(Strm);
                 }
             }
             catch (Exception ex)
@@ -95,7 +95,7 @@ namespace ExLib.IO
                     //XmlSerializerオブジェクトを作成
                     XmlSerializer xmlSO = new XmlSerializer(classType);
                     //XMLファイルから読み込み、逆シリアル化する
-                    EnvParm = (object)xmlSO.Deserialize(Strm);
+                    EnvParm = xmlSO.Deserialize(Strm);
                 }
             }
             catch (Exception ex)
