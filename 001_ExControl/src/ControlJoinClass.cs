@@ -504,7 +504,7 @@ namespace ExControl
         /// </summary>
         private AcceptData _Accept(Control ctrl, string ControlName, string PropertyName, object value)
         {
-            if (_IsNullOrWhiteSpace(value))
+            if (_IsNullOrEmpty(value))
                 value = _GetValue(ctrl, ctrl is CheckBox ? typeof(bool) : typeof(string));
             return new AcceptData(ctrl, ControlName, PropertyName, value);
         }
@@ -512,7 +512,7 @@ namespace ExControl
         /// <summary>
         /// Null and values whose text is empty both count as blank; whitespace alone does not.
         /// </summary>
-        private bool _IsNullOrWhiteSpace(object obj)
+        private bool _IsNullOrEmpty(object obj)
         {
             if (obj == null) 
                 return true;

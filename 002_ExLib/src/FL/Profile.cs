@@ -86,10 +86,10 @@ namespace ExLib.FL
         {
             // The line callback takes only the line, so the handler is kept in a field for it.
             s_Func = callfunc;
-            bool b = SFLReadLine.ReadLine(fpath, _PrivateProfile1, true);
+            bool b = SFLReadLine.ReadLine(fpath, _PrivateProfileKeyValue, true);
             return b;
         }
-        bool _PrivateProfile1(string s)
+        bool _PrivateProfileKeyValue(string s)
         {
             string name,value;
             int count;
@@ -134,7 +134,7 @@ namespace ExLib.FL
 		    <list type="bullet"><item>ABC</item></list>
          *  </remarks>
          */
-        bool _PrivateProfile2(string s)
+        bool _PrivateProfileValue(string s)
         {
             string name, value;
             int count;
@@ -233,12 +233,12 @@ namespace ExLib.FL
                     if (s_Funcs[s_FuncNo].Mode == CaptureMode.KeyValue)
                     {
                         s_Func = s_Funcs[s_FuncNo].Func;
-                        bRet = _PrivateProfile1(s);
+                        bRet = _PrivateProfileKeyValue(s);
                     }
                     else if (s_Funcs[s_FuncNo].Mode == CaptureMode.Value)
                     {
                         s_Func = s_Funcs[s_FuncNo].Func;
-                        bRet = _PrivateProfile2(s);
+                        bRet = _PrivateProfileValue(s);
                     }
                     else
                     {
@@ -302,12 +302,12 @@ namespace ExLib.FL
                 if (s_Funcs[s_FuncNo].Mode == CaptureMode.KeyValue)
                 {
                     s_Func = s_Funcs[s_FuncNo].Func;
-                    bRet = _PrivateProfile1(s);
+                    bRet = _PrivateProfileKeyValue(s);
                 }
                 else if (s_Funcs[s_FuncNo].Mode == CaptureMode.Value)
                 {
                     s_Func = s_Funcs[s_FuncNo].Func;
-                    bRet = _PrivateProfile2(s);
+                    bRet = _PrivateProfileValue(s);
                 }
                 else
                 {
@@ -384,12 +384,12 @@ namespace ExLib.FL
                 if (s_ProfileBlock.Mode == CaptureMode.KeyValue)
                 {
                     s_Func = s_ProfileBlock.Func;
-                    bRet = _PrivateProfile1(s);
+                    bRet = _PrivateProfileKeyValue(s);
                 }
                 else if (s_ProfileBlock.Mode == CaptureMode.Value)
                 {
                     s_Func = s_ProfileBlock.Func;
-                    bRet = _PrivateProfile2(s);
+                    bRet = _PrivateProfileValue(s);
                 }
                 else
                 {

@@ -16,7 +16,7 @@ namespace ExLib.WinAPI
 		public static extern Int32 GetWindowThreadProcessId(Int32 hWnd, out Int32 lpdwProcessId);
 
 		[DllImport("user32.dll")]
-		public static extern Int32 FindWindow(string lpClassNme, string lpWindowName);
+		public static extern Int32 FindWindow(string lpClassName, string lpWindowName);
 
 		[DllImport("user32.dll")]
 		public static extern Int32 IsWindowVisible(Int32 hWnd);
