@@ -8,12 +8,12 @@ using ExLib.Sys;
 
 namespace ExControl
 {
-	public delegate void ExCheckEventHandler(object sender);
 	// 入力チェックイベントの型を宣言
-	public delegate void ExClipboardCheckEventHandler(ref Message m , ref bool Disable);
+	public delegate void ExCheckEventHandler(object sender);
 	// クリップボードチェックイベントの型を宣言
-	public delegate void ExMessageCheckEventHandler(ref Message m , ref bool Disable);
+	public delegate void ExClipboardCheckEventHandler(ref Message m , ref bool Disable);
 	// メッセージチェックイベントの型を宣言
+	public delegate void ExMessageCheckEventHandler(ref Message m , ref bool Disable);
 
 	[global::System.Drawing.ToolboxBitmap(typeof(global::System.Windows.Forms.TextBox))]
 	public class ExTextBox : System.Windows.Forms.TextBox

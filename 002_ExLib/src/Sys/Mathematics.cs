@@ -138,7 +138,7 @@ namespace ExLib.Sys
         /// ブーリアン型に変換（失敗時:false）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static bool toBool(string str)
         {
             // Only FormatException is caught. A null string throws ArgumentNullException out of
@@ -156,13 +156,13 @@ namespace ExLib.Sys
         /// ブーリアン型に変換（失敗時:false）
         /// </summary>
         /// <param name="obj">オブジェクト</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static bool toBool(object obj) { return toBool(obj.ToString()); }
         /// <summary>
         /// 16bitの符号付整数型に変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static short toShort(string str)
         {
             try
@@ -179,13 +179,13 @@ namespace ExLib.Sys
         /// 16bitの符号付整数型に変換（失敗時:0）
         /// </summary>
         /// <param name="obj">オブジェクト</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static short toShort(object obj) { return toShort(obj.ToString()); }
         /// <summary>
         /// 32bitの符号付整数型に変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static int toInt(string str)
         {
             try
@@ -200,13 +200,13 @@ namespace ExLib.Sys
         /// 32bitの符号付整数型に変換（失敗時:0）
         /// </summary>
         /// <param name="obj">オブジェクト</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static int toInt(object obj) { return toInt(obj.ToString()); }
         /// <summary>
         /// 64bitの符号付整数型に変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static long toLong(string str)
         {
             try
@@ -221,13 +221,13 @@ namespace ExLib.Sys
         /// 64bitの符号付整数型に変換（失敗時:0）
         /// </summary>
         /// <param name="obj">オブジェクト</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static long toLong(object obj) { return toLong(obj.ToString()); }
         /// <summary>
         /// 10進数型に変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static decimal toDecimal(string str)
         {
             try
@@ -244,13 +244,13 @@ namespace ExLib.Sys
         /// 10進数型に変換（失敗時:0）
         /// </summary>
         /// <param name="obj">オブジェクト</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static decimal toDecimal(object obj) { return toDecimal(obj.ToString()); }
         /// <summary>
         /// 実数:32bitに変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static float toFloat(string str)
         {
             try
@@ -265,13 +265,13 @@ namespace ExLib.Sys
         /// 実数:32bitに変換（失敗時:0）
         /// </summary>
         /// <param name="obj">オブジェクト</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static float toFloat(object obj) { return toFloat(obj.ToString()); }
         /// <summary>
         /// 実数:64bitに変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static double toDouble(string str)
         {
             try
@@ -286,13 +286,13 @@ namespace ExLib.Sys
         /// 実数:64bitに変換（失敗時:0）
         /// </summary>
         /// <param name="obj">オブジェクト</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static double toDouble(object obj) { return toDouble(obj.ToString()); }
         /// <summary>
         /// 16進数型表現の16bit変数に変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static short toXDigit16(string str)
         {
             try
@@ -310,7 +310,7 @@ namespace ExLib.Sys
         /// 16進数型表現の32bit変数に変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static int toXDigit32(string str)
         {
             try
@@ -325,7 +325,7 @@ namespace ExLib.Sys
         /// 16進数型表現の64bit変数に変換（失敗時:0）
         /// </summary>
         /// <param name="str">参照文字列</param>
-        /// <returns>value>
+        /// <returns>value</returns>
         public static long toXDigit(string str)
         {
             try
